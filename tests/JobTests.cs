@@ -68,6 +68,7 @@ public class JobTests
         Assert.Contains("name: Armor", screen);
         Assert.DoesNotContain("Bow", screen);
         Assert.DoesNotContain("Item\n", Play("type search zzz;click Search"));
+        Assert.Contains("name: Sword", Play("click weapons"));
     }
 
     [Fact]
@@ -83,8 +84,8 @@ public class JobTests
     public void Quantity_StaysWithinOneAndTenForStackableItemsOnly()
     {
         Assert.Contains("price: 100\n    quantity: 10", Play(Player + "click Potion" + string.Concat(Enumerable.Repeat(";click +", 10))));
-        Assert.Contains("price: 10\n    quantity: 1", Play(string.Concat(Enumerable.Repeat("click -;", 10)) + "click -"));
         Assert.Contains("price: 120\n    quantity: 1", Play("click No;click Sword;click +"));
+        Assert.Contains("price: 10\n    quantity: 1", Play("click No;click Potion;click -"));
     }
 
     [Fact]
