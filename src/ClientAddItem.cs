@@ -71,7 +71,11 @@ public class ClientAddItem : MonoBehaviour
         }
         string name = itemName.text;
         string description = itemDescription.text;
-        int price = int.Parse(itemPrice.text);
+        if (!int.TryParse(itemPrice.text, out int price))
+        {
+            ClientStoreManager.instance.LogManager("invalid price");
+            return;
+        }
         // More than one bundled number makes this a bundle (1), or a lucky box (2) when that
         // toggle is on. Zero or one number gives type 0.
         if (items.Count > 1)

@@ -28,7 +28,11 @@ public class ClientCreateVoucher : MonoBehaviour
             ClientStoreManager.instance.LogManager("empty field");
             return;
         }
-        int coins = int.Parse(coinsInpt.text);
+        if (!int.TryParse(coinsInpt.text, out int coins))
+        {
+            ClientStoreManager.instance.LogManager("invalid coins");
+            return;
+        }
         ClientStoreManager.instance.owner.GenerateVoucher(coins);
     }
 

@@ -43,6 +43,10 @@ public class ClientLoginManager : MonoBehaviour
         {
             SendLoginBroadcastToServer();
         }
+        else if (state.ConnectionState == LocalConnectionState.Stopped)
+        {
+            ClientStoreManager.instance.LoadingScreen(false);
+        }
     }
 
     public void StartConnection()

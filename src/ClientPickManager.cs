@@ -54,6 +54,7 @@ public class ClientPickManager : MonoBehaviour
         {
             // Resize the texture to the target size
             resizedTex = ResizeTexture(tex, TargetSize, TargetSize);
+            Destroy(tex);
             Debug.Log($"Resized image to {TargetSize}x{TargetSize}.");
         }
         

@@ -5,7 +5,7 @@ public class ClientSendCoins : MonoBehaviour
 {
     [SerializeField] private TMP_InputField usernameInpt,coinsInpt;
     /// <summary>
-    /// Sends coins to the named user. A non-numeric amount throws at int.Parse.
+    /// Sends coins to the named user.
     /// </summary>
     public void SendCoins()
     {
@@ -15,7 +15,11 @@ public class ClientSendCoins : MonoBehaviour
             ClientStoreManager.instance.LogManager("empty field");
             return;
         }
-        int coins = int.Parse(coinsInpt.text);
+        if (!int.TryParse(coinsInpt.text, out int coins))
+        {
+            ClientStoreManager.instance.LogManager("invalid coins");
+            return;
+        }
         ClientStoreManager.instance.owner.SendCoins(coins, usernameInpt.text);
     }
 }

@@ -85,7 +85,7 @@ public class GameServer
             return null;
         }
         account.coins -= cost;
-        return new ItemPurchaseResponse { message = $"Bought {quantity} x {product.name}", spent = cost, remainingCoins = account.coins };
+        return new ItemPurchaseResponse { message = $"Bought {quantity} x {product.name}", remainingCoins = account.coins };
     }
 
     public void PublishItem(NetworkConnection conn, string itemIds, string name, string description, int type, string category, int price, byte[] pic, int stack)

@@ -5,8 +5,6 @@ using StbImageSharp;
 using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 /// <summary>
 /// The jobs, played on the scene that example/ builds: from the user's commands to the screen.
 /// </summary>
@@ -169,8 +167,11 @@ public class JobTests
     [InlineData(Admin + "click Admin;click Add", "goodsNo is empty")]
     [InlineData(Admin + "click Admin;click Publish", "Some fields are empty")]
     [InlineData(Admin + "click Admin;type itemName a;type description b;type price 1;click Publish", "There is no image selected")]
+    [InlineData(Admin + "click Admin;type itemName a;type description b;type price x;click Publish", "invalid price")]
     [InlineData(Admin + "click Admin;click Generate", "empty field")]
+    [InlineData(Admin + "click Admin;type voucherCoins x;click Generate", "invalid coins")]
     [InlineData(Admin + "click Admin;click Send", "empty field")]
+    [InlineData(Admin + "click Admin;type sendTo a;type sendCoins x;click Send", "invalid coins")]
     [InlineData(Admin + "click Admin;type sendTo nobody;type sendCoins 5;click Send", "No account nobody")]
     public void Refusals_ShowInTheLogWindowAndHideTheLoadingScreen(string commands, string message)
     {
