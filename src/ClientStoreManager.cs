@@ -22,7 +22,7 @@ public class ClientStoreManager : MonoBehaviour
     private string currentCategory, searchQuery;
     
     [SerializeField] private ScrollRect scrollRect;
-    private List<GameObject> itemsList = new List<GameObject>();
+    private List<Object> itemsList = new List<Object>();
 
     [SerializeField] private TMP_InputField searchInpt, voucherInpt;
     
@@ -111,6 +111,7 @@ public class ClientStoreManager : MonoBehaviour
                 byte[] imgBytes = System.Convert.FromBase64String(product.pic);
                 Texture2D img = ShowBytesInRawImage(imgBytes);
                 newItem.GetData(product.id,img, product.name, product.description, product.category, product.price, product.isStack);
+                itemsList.Add(img);
             }
         }
     }
