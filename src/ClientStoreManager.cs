@@ -91,16 +91,14 @@ public class ClientStoreManager : MonoBehaviour
         var response = JsonConvert.DeserializeObject<UserData.ItemsContainer>(data);
         currentPageNumber = response.page;
         totalPagesNumber = response.totalPages;
-        string sCP = response.page.ToString();
-        string sTP = response.totalPages.ToString();
-        pagesTxt.text = sCP + " from " + sTP;
+        pagesTxt.text = response.page + " from " + response.totalPages;
 
         foreach (var product in response.products)
         {
             Item newItem = Instantiate(item, itemsContainer);
             itemsList.Add(newItem.gameObject);
             // Products with no picture get defaultImg. Undecodable bytes give null from
-            // ShowBytesInRawImage, which Item.GetData then dereferences.
+            // LoadTexture, which Item.GetData then dereferences.
             if (product.pic == null)
             {
                 newItem.GetData(product.id,defaultImg, product.name, product.description, product.category, product.price, product.isStack);
@@ -109,7 +107,7 @@ public class ClientStoreManager : MonoBehaviour
             {
                 // FromBase64String throws on malformed text, which stops the rest of the page.
                 byte[] imgBytes = System.Convert.FromBase64String(product.pic);
-                Texture2D img = ShowBytesInRawImage(imgBytes);
+                Texture2D img = LoadTexture(imgBytes);
                 newItem.GetData(product.id,img, product.name, product.description, product.category, product.price, product.isStack);
                 itemsList.Add(img);
             }
@@ -118,18 +116,18 @@ public class ClientStoreManager : MonoBehaviour
     /// <summary>
     /// Returns null on empty or undecodable bytes, so callers must check for it.
     /// </summary>
-    public Texture2D ShowBytesInRawImage(byte[] imageBytes)
+    public Texture2D LoadTexture(byte[] imageBytes)
     {
-        // 1) Validate input
+        // Validate input
         if (imageBytes == null || imageBytes.Length == 0)
         {
             Debug.LogWarning("Invalid image bytes or RawImage reference.");
             return null;
         }
         
-        // 2) Create new Texture2D with placeholder size
+        // Create new Texture2D with placeholder size
         Texture2D tex = new Texture2D(2, 2);
-        // 3) Attempt load
+        // Attempt load
         bool success = tex.LoadImage(imageBytes);
         if (!success)
         {
