@@ -20,7 +20,7 @@ public class ClientBuyItem : MonoBehaviour
             return;
         }
         itemQuantity++;
-        itemQuantityTxt.text = (itemQuantity).ToString();
+        itemQuantityTxt.text = itemQuantity.ToString();
         
         int price = itemPrice * itemQuantity;
         itemPriceTxt.text =  price.ToString();
@@ -33,13 +33,13 @@ public class ClientBuyItem : MonoBehaviour
             return;
         }
         itemQuantity--;
-        itemQuantityTxt.text = (itemQuantity).ToString();
+        itemQuantityTxt.text = itemQuantity.ToString();
         
         int price = itemPrice * itemQuantity;
         itemPriceTxt.text =  price.ToString();
     }
 
-    public void ShowItemData(int id,int stack,string name, int price, string descripion, Sprite img)
+    public void ShowItemData(int id,int stack,string name, int price, string description, Sprite img)
     {
         gameObject.SetActive(true);
         // Items with stack 0 are bought one at a time, so the buttons are disabled.
@@ -56,12 +56,12 @@ public class ClientBuyItem : MonoBehaviour
 
         // Each opening resets the quantity to 1 so it does not carry over from the previous item.
         itemQuantity = 1;
-        itemQuantityTxt.text = (itemQuantity).ToString();
+        itemQuantityTxt.text = itemQuantity.ToString();
         itemId = id;
         itemNameTxt.text = name;
         itemPrice = price;
         itemPriceTxt.text = itemPrice.ToString();
-        itemDescription.text = descripion;
+        itemDescription.text = description;
         pic.sprite = img;
     }
 

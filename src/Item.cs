@@ -5,7 +5,7 @@ using UnityEngine.UI;
 public class Item : MonoBehaviour
 {
     private int itemId,itemPrice,isStack;
-    private string itemName, itemDesription, itemCategory;
+    private string itemName, itemDescription, itemCategory;
     [SerializeField] private Image itemImg;
     [SerializeField] private TextMeshProUGUI itemNameTxt,itemDescriptionTxt,itemPriceTxt;
     
@@ -21,7 +21,7 @@ public class Item : MonoBehaviour
         itemPriceTxt.text = price.ToString();
         itemPrice = price;
         itemName = name;
-        itemDesription = description;
+        itemDescription = description;
         itemCategory = category;
         isStack = stack;
     }
@@ -31,6 +31,6 @@ public class Item : MonoBehaviour
     /// </summary>
     public void SetData()
     {
-        ClientStoreManager.instance.buyItem.ShowItemData(itemId,isStack,itemName,itemPrice,itemDesription,itemImg.sprite);
+        ClientStoreManager.instance.buyItem.ShowItemData(itemId,isStack,itemName,itemPrice,itemDescription,itemImg.sprite);
     }
 }
