@@ -5,7 +5,7 @@ using FishNet.Object;
 using FishNet.Transporting;
 using UnityEngine;
 
-public class P : NetworkBehaviour
+public class ImageRelay : NetworkBehaviour
 {
     private void Update()
     {
